@@ -31,17 +31,18 @@ fi
 
 dotnet build src/CompareTransferDocument.csproj -nologo -v q
 
-[ ! -f "$data/fastcgi.pid" ] || kill "$(cat "$data/fastcgi.pid")" 2>/dev/null || true
+if [ -f "$data/fastcgi.pid" ] && kill "$(cat "$data/fastcgi.pid")" 2>/dev/null; then
+    while kill -0 "$(cat "$data/fastcgi.pid")" 2>/dev/null; do sleep 0.2; done
+fi
 setsid fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9388 \
     </dev/null >"$data/fastcgi.log" 2>&1 &
 echo $! >"$data/fastcgi.pid"
-if [ -f "$data/nginx/nginx.pid" ] && kill -0 "$(cat "$data/nginx/nginx.pid")" 2>/dev/null; then
-    :
-else
+[ -f "$data/nginx/nginx.pid" ] && kill -0 "$(cat "$data/nginx/nginx.pid")" 2>/dev/null ||
     nginx -p "$data/nginx/" -c "$root/conf/nginx.conf"
-fi
+url=http://127.0.0.1:8388/CompareTransferDocument.aspx
 for i in $(seq 60); do
-    curl -s -o /dev/null http://127.0.0.1:8388/CompareTransferDocument.aspx && break
+    curl -sf -o /dev/null "$url" && break
     sleep 1
 done
-echo "The report page: http://127.0.0.1:8388/CompareTransferDocument.aspx"
+curl -sf -o /dev/null "$url"
+echo "The report page: $url"
