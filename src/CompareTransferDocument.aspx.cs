@@ -1022,7 +1022,7 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
                         }
 
                         script += "<td align='center'>" + viewStr + "</td>";
-                        script += "<td align='left'>" + viewData[i]["Remark"].ToString() + "</td>";
+                        script += "<td align='left'>" + HttpUtility.HtmlEncode(viewData[i]["Remark"].ToString()) + "</td>";
                         script += "<td align='center'>" + ((viewPName1.Length == 0) ? "" : viewPName1[0]["ProductLevelName"].ToString()) + "</td>";
                         script += "<td align='center'>" + ((viewPName2.Length == 0) ? "" : viewPName2[0]["ProductLevelName"].ToString()) + "</td>";
                         script += "</tr>";

@@ -38,6 +38,7 @@ public class CompareTransferDocumentTests
         Assert.Contains(">TO032001/000001</a>", Row(report, 9001));
         Assert.Contains(">TI032001/000101</a>", Row(report, 9001));
         Assert.DoesNotContain("color:", Row(report, 9001));
+        Assert.Contains("<td align='left'>matches its receipt, &lt;b&gt;fragile&lt;/b&gt; &amp; dry</td>", Row(report, 9001));
         Assert.Null(Row(report, 9007));
     }
 

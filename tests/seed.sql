@@ -9,7 +9,7 @@ REPLACE INTO productlevel (ProductLevelID, ProductLevelName, isinv) VALUES
 -- Receipts (25, 47): ProductLevelID is the receiving inventory, FromInvID the source, DocumentIDRef the transfer.
 INSERT INTO document (DocumentID, ShopID, DocumentTypeID, DocumentIDRef, DocIDRefShopID, DocumentStatus, DocumentDate,
   DocumentMonth, DocumentYear, DocumentNumber, ProductLevelID, FromInvID, ToInvID, Remark) VALUES
-(9001, 1, 3, 0, 0, 1, '2001-03-05', 3, 2001, 1, 901, 0, 902, 'matches its receipt'),
+(9001, 1, 3, 0, 0, 1, '2001-03-05', 3, 2001, 1, 901, 0, 902, 'matches its receipt, <b>fragile</b> & dry'),
 (9002, 1, 3, 0, 0, 1, '2001-03-05', 3, 2001, 2, 901, 0, 902, 'receipt cancelled'),
 (9003, 1, 3, 0, 0, 1, '2001-03-05', 3, 2001, 3, 901, 0, 902, 'quantity differs'),
 (9004, 1, 3, 0, 0, 1, '2001-03-05', 3, 2001, 4, 901, 0, 903, 'product not received'),
