@@ -314,7 +314,7 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
         }
         else
         {
-            ScriptManager.RegisterStartupScript(this, this.GetType(), "script_ref_name", "alert('Please select date.')", true);
+            ScriptManager.RegisterStartupScript(this, this.GetType(), "script_ref_name2", "alert('Please select date.')", true);
         }
 
         DataTable rs = getGroupDataReport(docType, fromInvID, toInvID, IDName, Sday, Eday);
