@@ -398,7 +398,6 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
 
     private DataTable getGroupDataReport(string typeId, string fromInv, string toInv, string periodType, string StartDate, string Enddate)
     {
-        DataTable data = new DataTable();
         string sql = "";
 
         if (typeId == "3" || typeId == "46")
@@ -457,7 +456,6 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
     }
     private DataTable getDataReport(string typeId, string fromInv, string toInv, string periodType, string StartDate, string Enddate)
     {
-        DataTable data = new DataTable();
         string sql = "";
         sql += "SELECT d.*,dt.*";
 
