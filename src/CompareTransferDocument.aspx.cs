@@ -58,8 +58,8 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
         try
         {
             objConn = objDB.EstablishConnection();
-            int i = Convert.ToInt32(Session["LangID"]);
-            setTheme(i);
+            int lang = Convert.ToInt32(Session["LangID"]);
+            setTheme(lang);
 
             IntsetDate();
 
@@ -67,7 +67,7 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
 
             if (!IsPostBack)
             {
-                createDDListDocType(i, "3,25,46,47");
+                createDDListDocType(lang, "3,25,46,47");
                 createDDListProductLevel();
 
                 this.rd1.Checked = true;
@@ -252,10 +252,10 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
             return i;
         }
     }
-    private int calSetDate(int date)
+    private int calSetDate(int year)
     {
         int y1 = DateTime.Now.Year;
-        int setDate = 8 + (date - (y1));
+        int setDate = 8 + (year - y1);
         return setDate;
     }
     #endregion
@@ -317,7 +317,7 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
             ScriptManager.RegisterStartupScript(this, this.GetType(), "script_ref_name2", "alert('Please select date.')", true);
         }
 
-        DataTable rs = getGroupDataReport(docType, fromInvID, toInvID, IDName, Sday, Eday);
+        DataTable rsGroup = getGroupDataReport(docType, fromInvID, toInvID, IDName, Sday, Eday);
         DataTable rs2 = getDataReport(docType, fromInvID, toInvID, IDName, Sday, Eday);
 
         DataTable rsProductLevel = this.objDB.List("SELECT * FROM productlevel WHERE 1=1 AND isinv=1", objConn);
@@ -391,7 +391,7 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
         objDB.sqlExecute(sqlDelete, objConn);
         #endregion
 
-        script = createCompareTransferReport(rs2, rs, rsProductLevel, rsRef, rsDetail, docType, lang);
+        script = createCompareTransferReport(rs2, rsGroup, rsProductLevel, rsRef, rsDetail, docType, lang);
 
         return script;
     }
