@@ -109,11 +109,9 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
     }
     protected void bntOK_Click(object sender, EventArgs e)
     {
-        string script = "";
         try
         {
-            script = getCompareTransferData();
-            this.lbTable.Text = script;
+            this.lbTable.Text = getCompareTransferData();
         }
         catch (System.Exception ex)
         {
@@ -254,15 +252,12 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
     }
     private int calSetDate(int year)
     {
-        int y1 = DateTime.Now.Year;
-        int setDate = 8 + (year - y1);
-        return setDate;
+        return 8 + (year - DateTime.Now.Year);
     }
     #endregion
     #region<<compare document transfer>>
     protected string getCompareTransferData()
     {
-        string script = "";
         string docType = "";
         string fromInvID = "";
         string toInvID = "";
@@ -391,9 +386,7 @@ public class Reports_CompareTransferDocument : System.Web.UI.Page
         objDB.sqlExecute(sqlDelete, objConn);
         #endregion
 
-        script = createCompareTransferReport(rs2, rsGroup, rsProductLevel, rsRef, rsDetail, docType, lang);
-
-        return script;
+        return createCompareTransferReport(rs2, rsGroup, rsProductLevel, rsRef, rsDetail, docType, lang);
     }
 
     private DataTable getGroupDataReport(string typeId, string fromInv, string toInv, string periodType, string StartDate, string Enddate)
